@@ -140,8 +140,9 @@ public class DeadzoneCamera : MonoBehaviour {
         }
       } else {
         currentTimeforZoomOut = 0f;
-        // An empty branch: zoom-out held keeps whatever targetZoom was already set this frame.
+        // Zoom out aims at the widest size, zoom in at the closest.
         if (GamepadInput.ZoomOutDown()) {
+          targetZoom = cameraZoom.y;
         } else if (GamepadInput.ZoomInDown()) {
           targetZoom = cameraZoom.x;
         } else if (PlayerController.instance.isGrounded || PlayerController.instance.isOnLadder) {

@@ -630,3 +630,22 @@ public class MenuManager : MonoBehaviour
             menuIndicators[i].SetActive(false);
     }
 }
+
+/// <summary>
+/// Where the menu comes back from; saved in SaveState.comingfrom.
+/// </summary>
+public enum PanelLogic
+{
+    Nothing = 0,
+    Options
+}
+
+/// <summary>
+/// Indices of the menu's SFXManager clips.
+/// </summary>
+public enum sfxID
+{
+    select,
+    sfxOn,
+    delete
+}

@@ -130,3 +130,46 @@ public class MessageManager : MonoBehaviour
         isAlreadyDisplay = false;
     }
 }
+
+/// <summary>
+/// Indices into the slot's powers; the pairs 0-1, 2-3 and 4-5 are each one pickup's choice.
+/// </summary>
+public enum powerId
+{
+    Gravity = 0,
+    Dash = 1,
+    SlowJump = 2,
+    MaxHighJump = 4,
+    Punch = 5,
+    enableJumping = 98,
+    nothing = 99
+}
+
+/// <summary>
+/// Indices into the slot's messages; 14, 31 and 82 to 85 are used as literals elsewhere.
+/// </summary>
+public enum messageId
+{
+    NotEnoughPowerGauge = 84,
+    see = 88,
+    thanks = 89,
+    gem = 90,
+    gemLastLevel = 91,
+    layStone = 92,
+    feather = 93,
+    delete = 94,
+    theEnd = 95,
+    retry = 96,
+    control = 97
+}
+
+/// <summary>
+/// Indices into the save's trophies; 0, 1, 2, 10, 11 and 16 to 19 are used as literals elsewhere.
+/// </summary>
+public enum trophyId
+{
+    PacifistIntro = 3,
+    GemsAreWorthIt = 4,
+    TwoKings = 5,
+    BestDamnLastLevel = 6
+}

@@ -408,7 +408,7 @@
 				rb.velocity = Vector2.zero;
 			}
 			// Every step below runs only during gameplay and when time is not paused.
-			if (GameManager.instance.gameState != GameManager.GameState.game) return;
+			if (GameManager.instance.gameState != GameManager.GameState.play) return;
 			if (Time.timeScale == 0) return;
 
 			//Dedicate Fly Fix

@@ -35,6 +35,13 @@ public class SaveManager : MonoBehaviour
         Time.timeScale = 1f;
 
         load();
+
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
     // Use this for initialization
@@ -280,12 +287,7 @@ public class SaveManager : MonoBehaviour
             PlayerController.instance.movingAllowed = saveState.slot[saveState.currentSlot].movingAllowed;
             PlayerController.instance.jumpingAllowed = saveState.slot[saveState.currentSlot].jumpingAllowed;
 
-            PlayerController.instance.doubleJumpAllowed = saveState.slot[saveState.currentSlot].powers[0];
-            PlayerController.instance.dashingAllowed = saveState.slot[saveState.currentSlot].powers[1];
-            PlayerController.instance.passTroughAllowed = saveState.slot[saveState.currentSlot].powers[2];
-            PlayerController.instance.passDoorsAllowed = saveState.slot[saveState.currentSlot].powers[3];
-            PlayerController.instance.minimizeAllowed = saveState.slot[saveState.currentSlot].powers[4];
-            PlayerController.instance.teleportAllowed = saveState.slot[saveState.currentSlot].powers[5];
+            setPlayerPowers();
 
             LevelManager levelManager = FindObjectOfType<LevelManager>();
 
@@ -313,6 +315,19 @@ public class SaveManager : MonoBehaviour
             Debug.Break();
             Application.Quit();
         }
+    }
+
+    /// <summary>
+    /// The player's power flags follow the slot's powers 0 to 5.
+    /// </summary>
+    public void setPlayerPowers()
+    {
+        PlayerController.instance.doubleJumpAllowed = saveState.slot[saveState.currentSlot].powers[0];
+        PlayerController.instance.dashingAllowed = saveState.slot[saveState.currentSlot].powers[1];
+        PlayerController.instance.passTroughAllowed = saveState.slot[saveState.currentSlot].powers[2];
+        PlayerController.instance.passDoorsAllowed = saveState.slot[saveState.currentSlot].powers[3];
+        PlayerController.instance.minimizeAllowed = saveState.slot[saveState.currentSlot].powers[4];
+        PlayerController.instance.teleportAllowed = saveState.slot[saveState.currentSlot].powers[5];
     }
 
     private void setPlayerDirection()

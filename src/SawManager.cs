@@ -69,7 +69,7 @@ public class SawManager : MonoBehaviour
     {
         // Saws keep moving while dead, on the map or upgrading; every other state freezes them.
         // With no GameManager they always move.
-        if (GameManager.instance != null && GameManager.instance.gameState != GameManager.GameState.gameInProgress && GameManager.instance.gameState != GameManager.GameState.dead && GameManager.instance.gameState != GameManager.GameState.map && GameManager.instance.gameState != GameManager.GameState.upgrade)
+        if (GameManager.instance != null && GameManager.instance.gameState != GameManager.GameState.play && GameManager.instance.gameState != GameManager.GameState.dead && GameManager.instance.gameState != GameManager.GameState.map && GameManager.instance.gameState != GameManager.GameState.upgrade)
         {
             return;
         }
@@ -111,9 +111,9 @@ public class SawManager : MonoBehaviour
     {
         speedBySecond *= -1;
 
-        // Reflects the overshoot back; for example target 5, pos 5.2 gives 4.8 after the speed
-        // turns negative.
-        pos.x -= Mathf.Sign(speedBySecond) * (pos.x - targetPoint.position.x);
+        // Reflects the overshoot back inside the track; for example target 5, pos 5.2 gives 4.8
+        // after the speed turns negative.
+        pos.x = 2f * targetPoint.position.x - pos.x;
 
 
         if (targetPoint == startPoint)
@@ -134,7 +134,7 @@ public class SawManager : MonoBehaviour
         speedBySecond *= -1;
 
         // Same overshoot reflection as changeTarget, on Y.
-        pos.y -= Mathf.Sign(speedBySecond) * (pos.y - targetPoint.position.y);
+        pos.y = 2f * targetPoint.position.y - pos.y;
 
 
         if (targetPoint == startPoint)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired.Integration.UnityUI;
-using UnityEngine.Events;
 using Rewired;
 using UnityEngine.EventSystems;
 
