@@ -55,6 +55,22 @@ public abstract class GameTest
         Host.RunFrames(frames);
     }
 
+    /// <summary>Starts a level from a save whose current slot the setup prepares, as a loaded game would.</summary>
+    protected static void Level(string scene, System.Action<Slot> setup = null, int frames = 2)
+    {
+        var state = new SaveState();
+        setup?.Invoke(state.slot[0]);
+        MyPlayerPrefs.SetData(Serialize.serialize(state), "save_2PFE");
+        Load(scene, frames);
+    }
+
+    /// <summary>A slot that has left the parachute and can jump.</summary>
+    protected static void Walking(Slot s)
+    {
+        s.movingAllowed = true;
+        s.jumpingAllowed = true;
+    }
+
     protected static void Frames(int n) => Host.RunFrames(n);
     protected static void Seconds(float s) => Host.RunSeconds(s);
 
