@@ -77,8 +77,9 @@ public class MusicManager : MonoBehaviour
             }
             average /= width;
 
-            // A higher value is taken at once; a lower one falls back a little more each frame.
-            if (average > _bandBuffer[i])
+            // A value as high or higher is taken at once; a lower one falls back a little more each
+            // frame.
+            if (average >= _bandBuffer[i])
             {
                 _bandBuffer[i] = average;
                 bufferDecrease[i] = 0.005f;
