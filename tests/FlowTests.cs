@@ -62,4 +62,18 @@ public class FlowTests : GameTest
         Assert.Equal("Level 1-0", Slot.levelName);
         Assert.Equal(-17f, Hero.transform.position.x, 1);
     }
+
+    [Fact]
+    public void InputAxesReadZeroJustAfterASceneLoads()
+    {
+        Load("Menu");
+        Host.SetAxis("Horizontal", 1);
+        Frames(1);
+        Assert.Equal(1f, Input.GetAxis("Horizontal"));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Frames(1);
+        Assert.Equal(0f, Input.GetAxis("Horizontal"));
+        Frames(2);
+        Assert.Equal(1f, Input.GetAxis("Horizontal"));
+    }
 }

@@ -43,7 +43,6 @@ namespace Spine
     public class Skeleton
     {
         public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
         /// <summary>Stand-in only: the last skin set.</summary>
         public string Skin { get; private set; }
         public void SetSkin(string skinName) => Skin = skinName;

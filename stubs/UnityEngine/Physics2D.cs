@@ -39,7 +39,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         /// <summary>The box follows its object's position and own scale; rotation is not applied.</summary>
         internal override Rect Box
         {

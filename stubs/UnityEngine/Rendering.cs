@@ -25,14 +25,11 @@ namespace UnityEngine
     {
         readonly Dictionary<int, Vector3> points = new Dictionary<int, Vector3>();
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points.TryGetValue(index, out Vector3 p) ? p : Vector3.zero;
     }
 
     public class Light : Behaviour
     {
         public float intensity = 1f;
-        public float range = 10f;
-        public Color color = Color.white;
     }
 
     public class ParticleSystem : Component
@@ -67,10 +64,8 @@ namespace UnityEngine
     {
         /// <summary>Stand-in only: the material of the last Blit.</summary>
         public static Material lastMaterial;
-        public static void Blit(Texture source, RenderTexture dest, Material mat) => lastMaterial = mat;
         public static void Blit(RenderTexture source, RenderTexture dest, Material mat) => lastMaterial = mat;
     }
-    public class Texture : Object { }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public class GUIStyleState { public Color textColor; }
@@ -128,7 +123,6 @@ namespace UnityEngine
 
         public void Play() { playing = clip; startedAt = Time.realtimeSinceStartup; }
         public void PlayOneShot(AudioClip c) { if (c == null) return; playing = c; startedAt = Time.realtimeSinceStartup; }
-        public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
         public void Stop() => playing = null;
 
         /// <summary>Magnitudes of a plain DFT of 2n samples of the playing clip at its play position, times the volume.</summary>

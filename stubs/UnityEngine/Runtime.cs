@@ -16,9 +16,7 @@ namespace UnityEngine
         internal static bool inFixedStep;
         static float frameDelta, unscaledFrameDelta;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get; private set; }
         /// <summary>The frame step times timeScale; the fixed step inside FixedUpdate.</summary>
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
         public static float unscaledDeltaTime => unscaledFrameDelta;
@@ -28,13 +26,11 @@ namespace UnityEngine
             frameDelta = dt * timeScale;
             unscaledFrameDelta = dt;
             time += frameDelta;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
-            frameCount++;
         }
         internal static void Reset()
         {
-            timeScale = 1f; fixedAccumulator = 0; time = unscaledTime = realtimeSinceStartup = 0; frameCount = 0;
+            timeScale = 1f; fixedAccumulator = 0; time = realtimeSinceStartup = 0;
             frameDelta = unscaledFrameDelta = 0; inFixedStep = false;
         }
     }
@@ -69,7 +65,6 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName) => reset ? 0f : axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetButton(string buttonName) => !reset && buttonsFrame.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => !reset && buttonsFrame.Contains(buttonName) && !buttonsPrev.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => !reset && !buttonsFrame.Contains(buttonName) && buttonsPrev.Contains(buttonName);
@@ -86,8 +81,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string persistentDataPath => Directory.GetCurrentDirectory();
-        public static bool isPlaying => true;
         public static SystemLanguage systemLanguage
         {
             get
@@ -112,7 +105,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: set false to keep the log quiet.</summary>
         public static bool printLogs = true;
         public static void Log(object message) { if (printLogs) Console.WriteLine(message); }
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) { if (printLogs) Console.WriteLine(message); }
         public static void Break() { }
     }
@@ -131,7 +123,6 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 
     public class YieldInstruction { }

@@ -74,13 +74,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable { }
 
-    public class Slider : Selectable
-    {
-        public float value, minValue, maxValue = 1f;
-    }
+    public class Slider : Selectable { }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-    }
+    public class Toggle : Selectable { }
 }
