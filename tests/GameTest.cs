@@ -12,7 +12,7 @@ using Xunit;
 /// Each test starts from a clean engine, clean statics and no save file, with the example host's
 /// scenes registered and a joystick plugged in.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected readonly Joystick pad;
 
@@ -42,6 +42,9 @@ public abstract class GameTest
         Scenes.Register();
         pad = ReInput.PlugJoystick();
     }
+
+    /// <summary>A script that threw during the test fails it, though the engine goes on.</summary>
+    public void Dispose() => Assert.Empty(Host.Errors);
 
     protected static SaveState State => SaveManager.instance.saveState;
     protected static Slot Slot => State.slot[State.currentSlot];
