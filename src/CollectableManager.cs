@@ -18,11 +18,6 @@ public class CollectableManager : MonoBehaviour
 
     public void displaySprite(bool display)
     {
-        if (sprites == null)
-        {
-            Start();
-        }
-
         for (int i = 0; i < sprites.Length; i++)
         {
             sprites[i].enabled = display;
