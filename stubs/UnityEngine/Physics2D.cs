@@ -140,16 +140,19 @@ namespace UnityEngine
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
             var usable = colliders.FindAll(c => c.Usable);
-            foreach (Collider2D a in usable)
+            for (int i = 0; i < usable.Count; i++)
             {
+                Collider2D a = usable[i];
                 Rigidbody2D ba = a.attachedRigidbody;
                 if (ba == null) continue;
-                foreach (Collider2D b in usable)
+                for (int j = 0; j < usable.Count; j++)
                 {
-                    if (a == b || !(a.isTrigger || b.isTrigger)) continue;
+                    Collider2D b = usable[j];
+                    if (i == j || !(a.isTrigger || b.isTrigger)) continue;
                     Rigidbody2D bb = b.attachedRigidbody;
                     if (bb == ba) continue;
-                    if (bb != null && string.CompareOrdinal(Id(a), Id(b)) > 0) continue;
+                    // Two colliders on bodies are paired once, from the first in the list.
+                    if (bb != null && j < i) continue;
                     if (Overlap(a.Box, b.Box)) now.Add((a, b));
                 }
             }
@@ -162,7 +165,6 @@ namespace UnityEngine
             foreach (var p in exited) Notify(p.Item1, p.Item2, "OnTriggerExit2D");
             foreach (var p in entered) Notify(p.Item1, p.Item2, "OnTriggerEnter2D");
         }
-        static string Id(Collider2D c) => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(c).ToString("D10");
 
         static void Notify(Collider2D a, Collider2D b, string message)
         {
