@@ -133,7 +133,7 @@ public class IntroManager : MonoBehaviour {
     IEnumerator IAddtext(string message, Text t) {
 
         t.font = LocalizationManager.instance.getFont();
-        // With letter-by-letter text turned off, the text is never filled in here.
+        // With letter-by-letter text turned off, the whole text is written at once.
         if (SaveManager.instance.saveState.defilText) {
             sfx.playClip(0);
             for (int j = 0; j < message.Length; j++) {
@@ -150,8 +150,8 @@ public class IntroManager : MonoBehaviour {
                 }
             }
             sfx.stopClip();
-            t.text = message;
         }
+        t.text = message;
 
     }
 

@@ -53,7 +53,7 @@ public class IntroNGPManager : MonoBehaviour
 
 
     /// <summary>
-    /// Same letter reveal as the main intro; with letter-by-letter text off, nothing is written.
+    /// Same letter reveal as the main intro; with letter-by-letter text off, the whole text is written at once.
     /// </summary>
     IEnumerator IAddtext(string message, Text t) {
         t.font = LocalizationManager.instance.getFont();
@@ -70,8 +70,8 @@ public class IntroNGPManager : MonoBehaviour
                 }
             }
             sfx.stopClip();
-            t.text = message;
         }
+        t.text = message;
 
     }
 }

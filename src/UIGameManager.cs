@@ -100,6 +100,7 @@ public class UIGameManager : MonoBehaviour
                     {
                         endPanel.SetActive(false);
                         GameManager.instance.gameState = GameManager.GameState.play;
+                        playerCollision.instance.removeMessage();
                     }
                 }
                 break;

@@ -78,13 +78,24 @@ public class CutsceneTests : GameTest
     }
 
     [Fact]
-    public void WithScrollingTextOffTheEndShowsWholeTexts()
+    public void WithScrollingTextOffTheEndAndTheIntrosShowWholeTexts()
     {
         Load("Menu");
         State.defilText = false;
         SceneManager_Load("End");
         Seconds(0.6f);
         Assert.Equal("THE ENGINES ROAR AGAIN.", TextOf(Find<EndManager>().text));
+
+        Load("Intro");
+        IntroManager intro = Find<IntroManager>();
+        Seconds(1.1f);
+        Assert.Equal("FAR FROM HOME, THE CARGO RUN GOES ON.", TextOf(intro.text));
+        Seconds(7f);
+        Assert.Equal("AUTOPILOT ON. NOTHING CAN GO WRONG.", TextOf(intro.text2));
+
+        Load("Intro NG+");
+        Seconds(1.1f);
+        Assert.Equal("THE WAY HOME CROSSES THE PLANET AGAIN.", TextOf(Find<IntroNGPManager>().text));
     }
 
     static void SceneManager_Load(string scene)

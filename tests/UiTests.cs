@@ -167,7 +167,8 @@ public class UiTests : GameTest
         Assert.False(UI.endPanel.activeSelf);
 
         Place(8f, -0.9f);
-        UI.displayUIEnd();
+        Place(5f, -0.9f);
+        Assert.True(UI.endPanel.activeSelf);
         Press("Jump");
         Assert.Equal(GameManager.GameState.end, GameState);
         Assert.False(Hero.movingAllowed);
