@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    static Joystick joystick;
+    public static Joystick joystick;
 
     public static void Main()
     {
@@ -40,9 +40,9 @@ public static class Program
             case "wait": Host.RunSeconds(Number(w[1])); break;
             case "hold": Hold(w[1], true); break;
             case "release": Hold(w[1], false); break;
-            case "press": Hold(w[1], true); Host.RunFrames(1); Hold(w[1], false); break;
+            case "press": Hold(w[1], true); Host.RunFrames(1); Hold(w[1], false); Host.RunFrames(1); break;
             case "axis": Host.SetAxis(w[1], Number(w[2])); break;
-            case "pad": joystick.SetButton(w[1], true); Host.RunFrames(1); joystick.SetButton(w[1], false); break;
+            case "pad": joystick.SetButton(w[1], true); Host.RunFrames(1); joystick.SetButton(w[1], false); Host.RunFrames(1); break;
             case "click": Click(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : null); break;
             case "show": Console.Write(Show()); break;
             default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -72,7 +72,7 @@ public static class Program
 
     static object Convert(string arg, Type type)
     {
-        if (type == typeof(GameObject)) return GameObject.Find(arg) ?? throw new Exception("no active object " + arg);
+        if (type == typeof(GameObject)) return Array.Find(UnityEngine.Object.FindObjectsOfType(typeof(GameObject), true), o => o.name == arg) ?? throw new Exception("no object " + arg);
         if (type == typeof(string)) return arg;
         return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
     }

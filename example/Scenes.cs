@@ -238,7 +238,7 @@ public static class Scenes
         foreach (string key in new[] { "LoadGame", "DeleteGame", "Options", "Stats", "Trophies", "Exit" }) Btn(key, main.transform, key);
         eventSystem.SetSelectedGameObject(first.gameObject);
 
-        GameObject options = Panel("Options", canvas.transform);
+        GameObject options = Panel("OptionsPanel", canvas.transform);
         menu.optionMenu = options;
         Button language = Btn("Language", options.transform);
         menu.languageButton = language.gameObject;
@@ -255,7 +255,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++) menu.volumes[i] = Panel("Slider" + i, options.transform).AddComponent<Slider>();
         menu.defilTextToggle = Panel("ScrollingToggle", options.transform).AddComponent<Toggle>();
 
-        GameObject stats = Panel("Stats", canvas.transform);
+        GameObject stats = Panel("StatsPanel", canvas.transform);
         string[] statKeys = { "TotalTime", "TotalDeaths", "BestAnyNormal", "BestAnyNG", "Best100Normal", "Best100NG" };
         menu.statTexts = new Text[6];
         for (int i = 0; i < 6; i++)
@@ -266,7 +266,7 @@ public static class Scenes
         menu.powersHeadersStats = new GameObject[4];
         for (int i = 0; i < 4; i++) menu.powersHeadersStats[i] = Panel("PowersStats" + i, stats.transform);
 
-        GameObject trophies = Panel("Trophies", canvas.transform);
+        GameObject trophies = Panel("TrophiesPanel", canvas.transform);
         GameObject grid = Panel("TrophyGrid", trophies.transform);
         menu.trophyGrid = grid.transform;
         for (int i = 0; i < 20; i++)
@@ -407,7 +407,7 @@ public static class Scenes
 
     /// <summary>
     /// # tile, = pass-through floor, L ladder top over H ladder, W destructible wall, T teleporters
-    /// (linked in pairs), M minimizer zone, Z zoom zone, g gem, ^ spikes, s saw, E enemy, P power,
+    /// (linked in pairs), M minimizer zone, Z zoom zone, g gem, ^ spikes, s saw, E enemy, P power (ids in order),
     /// R repair material, J jump repair, m moving allowed, D detector, K map, ! message, X exit,
     /// @ end trigger, digits level loaders (spawn ids).
     /// </summary>
@@ -420,22 +420,22 @@ public static class Scenes
         "#...................H......................#",
         "#...................H......................#",
         "#..............====.H......................#",
-        "#m..!.J.g.2..P..D.g.H.K.!.W.^.s....T.M.T.Z1#",
+        "#m..!.J.g.2..PP.D.g.H.KP!.W.^.s....T.M.T.Z1#",
         "############################################",
     };
 
     static readonly string[] Level10Map =
     {
-        "##############################",
-        "#............................#",
-        "#............................#",
-        "#...............E............#",
-        "#............................#",
-        "#............................#",
-        "#0...g1.2.3.......g...!..X...#",
-        "#############...##############",
-        "#############@@@##############",
-        "##############################",
+        "##################################################",
+        "#................................................#",
+        "#................................................#",
+        "#...............E................................#",
+        "#................................................#",
+        "#................................................#",
+        "#0...g1.2.3.................................g.!.X#",
+        "#############...##################################",
+        "#############@@@##################################",
+        "##################################################",
     };
 
     class Loader { public string level; public int position; public float startX; }
@@ -464,7 +464,7 @@ public static class Scenes
             ['3'] = new Loader { level = "", position = 3 },
         }, new[]
         {
-            new MessageSpec { id = 3, keys = new[] { "Story1" }, power = (int)powerId.nothing },
+            new MessageSpec { id = 3, keys = new[] { "Story1" }, power = (int)powerId.nothing, pause = true },
         }, false);
     }
 
@@ -497,7 +497,7 @@ public static class Scenes
         int x0 = -20, top = map.Length - 5;
         var spawns = new SortedDictionary<char, LevelLoaderTriggerManager>();
         var teleports = new List<TeleportManager>();
-        int gem = levelId == 12 ? 0 : 3, message = 0;
+        int gem = levelId == 12 ? 0 : 3, message = 0, pickup = 0;
         Transform lt = levelGO.transform;
         for (int row = 0; row < map.Length; row++)
         {
@@ -515,8 +515,12 @@ public static class Scenes
                         if (row == 0 && col == 0) go.AddComponent<ZST_SnapToGrid>();
                         break;
                     case '=':
-                        go = Obj("PassThroughFloor", lt, x, y, tag: "PassTroughFloor", layer: Ground);
-                        Box(go, 1, 0.2f, false, 0, 0.4f);
+                        // A run of = is one floor, as the hero tracks one floor at a time.
+                        if (map[row][col - 1] == '=') break;
+                        int run = 1;
+                        while (map[row][col + run] == '=') run++;
+                        go = Obj("PassThroughFloor", lt, x + (run - 1) / 2f, y, tag: "PassTroughFloor", layer: Ground);
+                        Box(go, run, 0.2f, false, 0, 0.4f);
                         go.AddComponent<PlatformEffector2D>();
                         break;
                     case 'L':
@@ -588,7 +592,7 @@ public static class Scenes
                         Box(go, 0.8f, 0.8f, true);
                         Skeleton(go.transform);
                         PowersManager power = go.AddComponent<PowersManager>();
-                        power.id = 0;
+                        power.id = pickup++;
                         power.positionIdInLevelToLoad = 2;
                         break;
                     case 'R':
@@ -696,7 +700,7 @@ public static class Scenes
         collision.minimizerCollider = Box(Obj("Minimizer", hero.transform, tag: "PlayerMinimizer"), 0.4f, 0.4f, true);
         collision.groundCollider = Box(Obj("GroundCollider", hero.transform), 0.5f, 0.3f, true, 0, -0.6f);
         collision.preCollider = Box(Obj("PreCollider", hero.transform), 1.2f, 2f, true);
-        collision.bodyCollider = Box(Obj("BodyCollider", hero.transform), 0.7f, 1.3f, true);
+        collision.bodyCollider = Box(Obj("BodyCollider", hero.transform), 0.7f, 1.2f, true, 0, 0.05f);
 
         player.animationsToPlay = new List<string>();
         foreach (var f in typeof(PlayerController).GetFields())

@@ -130,9 +130,12 @@ public class HeroTests : GameTest
     public void DownAndJumpDropsThroughAPassThroughFloorOnlyWithItsPower()
     {
         Level("Level 1-2", s => { Walking(s); s.powers[2] = true; });
-        Place(-4f, -0.8f);
+        Place(-3.5f, -0.8f);
         Seconds(0.5f);
         Assert.Equal(-0.9f, Hero.transform.position.y, 1);
+        Press("Jump");
+        Assert.True(Hero.rb.velocity.y > 0);
+        Seconds(1f);
         Host.SetAxis("Vertical", -1);
         Press("Jump");
         Host.SetAxis("Vertical", 0);
@@ -142,7 +145,7 @@ public class HeroTests : GameTest
         Slot.powers[2] = false;
         SaveManager.instance.setPlayerPowers();
         LevelManager.instance.updatePassThroughFloor();
-        Place(-4f, -0.8f);
+        Place(-3.5f, -0.8f);
         Seconds(0.5f);
         Host.SetAxis("Vertical", -1);
         Press("Jump");

@@ -86,7 +86,8 @@ public class InputTests : GameTest
     public void J20_PadSequencesToggleGodModeAndTheFpsReadout()
     {
         Load("Menu");
-        foreach (string b in new[] { "Up", "Down", "Left", "Right", "Up", "Up", "Down", "Down", "Left", "Left", "Right", "Right", "A" }) Pad(b);
+        Program.joystick = pad;
+        foreach (string b in new[] { "Up", "Down", "Left", "Right", "Up", "Up", "Down", "Down", "Left", "Left", "Right", "Right", "A" }) Program.Run("pad " + b);
         Assert.True(CheatManager.IsGodMode);
         foreach (string b in new[] { "B", "Up", "Down", "Left", "Right", "Up", "Up", "Down", "Down", "Left", "Left", "Right", "Right", "X" }) Pad(b);
         Assert.True(CheatManager.FPSMode);

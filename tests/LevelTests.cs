@@ -35,20 +35,25 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void AMinimizerZoneShrinksTheHeroWithItsPowerAndHintsWithout()
+    public void AMinimizerZoneShrinksTheHeroWithItsPowerFromThePickupAndHintsWithout()
     {
         Level("Level 1-2", Walking);
         Place(17f);
         Assert.Equal(Vector3.one, Hero.transform.localScale);
         Assert.True(Slot.messages[(int)messageId.NotEnoughPowerGauge]);
+        Seconds(5f);
 
-        Slot.powers[4] = true;
-        SaveManager.instance.setPlayerPowers();
+        Place(3f);
+        Assert.Equal("power4", UIGameManager.instance.choiceImages[0].sprite.name);
+        Press("Jump");
         Place(16f);
         Place(17f);
         Assert.Equal(0.65f, Hero.transform.localScale.x, 3);
-        Place(16f);
+        Walk(1, 0.3f);
+        Seconds(0.5f);
         Assert.Equal(Vector3.one, Hero.transform.localScale);
+        Assert.Equal(-2.9f, Hero.transform.position.y, 1);
+        Assert.True(Hero.transform.position.x > 17.5f);
     }
 
     [Fact]

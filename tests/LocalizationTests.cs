@@ -65,7 +65,7 @@ public class LocalizationTests : GameTest
         Assert.Equal(language, State.language);
         Seconds(1f);
         UIGameManager.instance.displayTrophy("Trophy3", "TrophyDesc3", null);
-        Place(2f, -0.9f);
+        Place(26f, -0.9f);
         string level = Program.Show();
         Assert.DoesNotContain("NOT FOUND", menu);
         Assert.DoesNotContain("NOT FOUND", level);

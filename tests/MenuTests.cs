@@ -163,6 +163,9 @@ public class MenuTests : GameTest
         Seconds(1);
         SaveManager.instance.save();
         Load("Menu", 3);
+        Program.Run("click MenuManager displayMenu StatsPanel");
+        Assert.True(Menu.MenuList[2].activeSelf);
+        Assert.False(Menu.mainMenuGO.activeSelf);
 
         Assert.Equal("01:02:05", Menu.statTexts[0].text);
         Assert.Equal("3", Menu.statTexts[1].text);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -154,7 +155,7 @@ public class UiTests : GameTest
             s.playedTime = 300f;
         });
         Seconds(1f);
-        Place(5f, -0.9f);
+        Place(28f, -0.9f);
     }
 
     [Fact]
@@ -166,8 +167,8 @@ public class UiTests : GameTest
         Assert.Equal(GameManager.GameState.play, GameState);
         Assert.False(UI.endPanel.activeSelf);
 
-        Place(8f, -0.9f);
-        Place(5f, -0.9f);
+        Place(25f, -0.9f);
+        Place(28f, -0.9f);
         Assert.True(UI.endPanel.activeSelf);
         Press("Jump");
         Assert.Equal(GameManager.GameState.end, GameState);
@@ -198,6 +199,28 @@ public class UiTests : GameTest
         Assert.Equal("End NG+", Scene);
         Assert.Equal("Level 1-0", Slot.levelName);
         Assert.Equal(3, Slot.positionIdInLevel);
+    }
+
+    [Fact]
+    public void WalkingOnFromTheEnemyToTheExitShowsTheWarningTheLastGemTheSignAndTheEnding()
+    {
+        Level("Level 1-0", s => { Walking(s); s.repairMat[0] = true; s.gemsCount = 4; });
+        Seconds(1f);
+        Place(-4f, -0.9f);
+        var seen = new HashSet<string>();
+        Host.SetAxis("Horizontal", 1);
+        for (int i = 0; i < 1800 && !UI.endPanel.activeSelf; i++)
+        {
+            Frames(1);
+            seen.Add(UI.messageText.text);
+        }
+        Host.SetAxis("Horizontal", 0);
+        Press("Jump");
+        seen.Add(UI.messageText.text);
+        Assert.Contains("SOMETHING IS MOVING OUT THERE. CAREFUL.", seen);
+        Assert.Contains("ALL THE GEMS ARE YOURS!", seen);
+        Assert.Contains("THE EXIT IS CLOSE. BRING THE GEMS.", seen);
+        Assert.Contains("THE SHIP IS REPAIRED. TIME TO GO HOME.", seen);
     }
 
     [Fact]

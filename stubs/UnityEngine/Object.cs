@@ -51,13 +51,13 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
-        /// <summary>Active objects, and components of active objects (enabled ones where they can be disabled), in creation order.</summary>
-        public static Object[] FindObjectsOfType(Type type)
+        /// <summary>Active objects (all with includeInactive), and components of active objects (enabled ones where they can be disabled), in creation order.</summary>
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
         {
             var found = new List<Object>();
             foreach (GameObject go in Engine.objects.ToArray())
             {
-                if (!go.activeInHierarchy) continue;
+                if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);

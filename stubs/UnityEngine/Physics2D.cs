@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's 2D physics: axis-aligned boxes, bodies that fall and stop on
-// solid colliders (one way where a platform effector is used), overlap queries and trigger messages.
+// solid colliders (one way where a platform effector is used) and are pushed out of those they
+// overlap, overlap queries and trigger messages.
 using System;
 using System.Collections.Generic;
 
@@ -105,6 +106,16 @@ namespace UnityEngine
 
             var own = colliders.FindAll(c => c.Usable && !c.isTrigger && c.attachedRigidbody == body);
             var others = colliders.FindAll(c => Solid(c, body));
+            // A box that overlaps a solid is pushed out first, along the axis of least overlap.
+            foreach (Collider2D a in own)
+                foreach (Collider2D s in others)
+                {
+                    Rect r = a.Box, o = s.Box;
+                    float px = Math.Min(r.xMax - o.xMin, o.xMax - r.xMin), py = Math.Min(r.yMax - o.yMin, o.yMax - r.yMin);
+                    if (OneWay(s) || px <= Skin || py <= Skin) continue;
+                    if (px < py) { body.transform.position += new Vector3(r.xMin + r.xMax < o.xMin + o.xMax ? -px : px, 0, 0); body.velocity.x = 0; }
+                    else { body.transform.position += new Vector3(0, r.yMin + r.yMax < o.yMin + o.yMax ? -py : py, 0); body.velocity.y = 0; }
+                }
             float dx = body.velocity.x * dt, dy = body.velocity.y * dt;
             foreach (Collider2D a in own)
             {
