@@ -205,7 +205,7 @@ public class EnemyManager : MonoBehaviour {
                     skeletonAnimation.Skeleton.ScaleX = 1;
                 }
             }
-            if (GameManager.instance.gameState != GameManager.GameState.dead) {
+            if (GameManager.instance == null || GameManager.instance.gameState != GameManager.GameState.dead) {
                 pos += speedAttackBySecond * Time.deltaTime * direction;
             }
         }

@@ -45,7 +45,7 @@ public class LevelManager : MonoBehaviour {
 	public Sprite[] spriteUpDown;
 	public Sprite[] spriteLeftRight;
 
-	private SpriteRenderer[] platormsList;
+	private SpriteRenderer[] platormsList = new SpriteRenderer[0];
 	private GameObject[,] gameobjectGrid;
 
 	private TeleportManager[] teleportList;

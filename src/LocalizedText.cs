@@ -12,10 +12,13 @@ public class LocalizedText : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Does not wait for LocalizationManager readiness, so this object must start after the
-	/// translations are loaded.
+	/// Waits until LocalizationManager has loaded the translations.
 	/// </summary>
 	IEnumerator ILocalizedText() {
+		while (!LocalizationManager.instance.GetIsReady()) {
+			yield return null;
+		}
+
 		Text uitext = GetComponent<Text>();
 		if (uitext != null) {
 			uitext.text = LocalizationManager.instance.GetLocalizedValue(key);

@@ -214,7 +214,7 @@ public class MenuManager : MonoBehaviour
                 mainButton.GetComponentsInChildren<Image>(true)[1].gameObject.SetActive(true);
                 mainButton = null;
             }
-            else EventSystem.current.currentSelectedGameObject.GetComponentsInChildren<Image>(true)[1].gameObject.SetActive(true);
+            else if (EventSystem.current.currentSelectedGameObject != null) EventSystem.current.currentSelectedGameObject.GetComponentsInChildren<Image>(true)[1].gameObject.SetActive(true);
         }
         // A new random target is chosen only when no move is running, so only one camera coroutine
         // runs at a time.

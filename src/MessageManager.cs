@@ -117,9 +117,10 @@ public class MessageManager : MonoBehaviour
         }
 
         // Messages set in the inspector are sent as they are when messagesKeys is empty.
-        UIGameManager.instance.addMessage(messages, displayTime, pause);
+        bool done = UIGameManager.instance.addMessage(messages, displayTime, pause);
 
-        if(id != 99)
+        // The flag is set only if the message was accepted, so a refused message is tried again.
+        if(id != 99 && done)
             SaveManager.instance.saveState.slot[SaveManager.instance.saveState.currentSlot].messages[id] = true;
         
         // Allows showing again after displayTime, unless the saved per-slot flag blocks it.

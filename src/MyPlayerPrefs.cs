@@ -485,6 +485,12 @@ public class MyPlayerPrefs : MonoBehaviour
             mountSystem();
         }
 
+        // A save before any load would otherwise write no data over the stored progress.
+        if (isLoaded() == false)
+        {
+            loadSaveData();
+        }
+
         Debug.Log("Save");
 
         BinaryFormatter formatter = new BinaryFormatter();
@@ -593,7 +599,7 @@ public class MyPlayerPrefs : MonoBehaviour
 
         // FileMode.Create truncates an existing file, so a shorter save leaves no old bytes
         // behind.
-        FileStream file = new FileStream(filePath, FileMode.Create);
+        using FileStream file = new FileStream(filePath, FileMode.Create);
         file.Write(saveData, 0, saveData.Length);
 
         file.Close();

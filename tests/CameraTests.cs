@@ -24,6 +24,9 @@ public class CameraTests : GameTest
         BoxCollider2D[] boxes = Tile(-6, 1).GetComponents<BoxCollider2D>();
         Assert.True(boxes[0].enabled);
         Assert.False(boxes[1].enabled || boxes[2].enabled);
+
+        new GameObject("No platforms").AddComponent<LevelManager>();
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

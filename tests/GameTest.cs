@@ -29,11 +29,7 @@ public abstract class GameTest : IDisposable
             PropertyInfo p = t.GetProperty("instance", BindingFlags.Static | BindingFlags.Public);
             if (p != null && p.CanWrite) p.SetValue(null, null);
         }
-        foreach (string name in new[] { "_mounted", "_loaded", "_currentData" })
-        {
-            FieldInfo f = typeof(MyPlayerPrefs).GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
-            f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
-        }
+        ForgetLoadedSave();
         CheatManager.IsGodMode = false;
         CheatManager.FPSMode = false;
         Gamepad.Reset();
@@ -41,6 +37,16 @@ public abstract class GameTest : IDisposable
         if (Directory.Exists("save")) Directory.Delete("save", true);
         Scenes.Register();
         pad = ReInput.PlugJoystick();
+    }
+
+    /// <summary>MyPlayerPrefs as a new program finds it: nothing mounted or loaded.</summary>
+    protected static void ForgetLoadedSave()
+    {
+        foreach (string name in new[] { "_mounted", "_loaded", "_currentData" })
+        {
+            FieldInfo f = typeof(MyPlayerPrefs).GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
+            f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+        }
     }
 
     /// <summary>A script that threw during the test fails it, though the engine goes on.</summary>

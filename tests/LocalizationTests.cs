@@ -39,7 +39,8 @@ public class LocalizationTests : GameTest
         GameObject label = new GameObject("Label");
         TextMeshProUGUI pro = label.AddComponent<TextMeshProUGUI>();
         label.AddComponent<LocalizedText>().key = "Pause";
-        Frames(1);
+        new GameObject("Loader").AddComponent<LocalizationManager>();
+        Frames(2);
         Assert.Equal("PAUSE", pro.text);
     }
 

@@ -149,6 +149,11 @@ public class MenuTests : GameTest
         Assert.True(Menu.mainMenuGO.activeSelf);
         Assert.False(Menu.optionMenu.activeSelf);
         Assert.Same(Menu.continueGO, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+        Menu.displayMenu(Menu.optionMenu);
+        Press("Cancel");
+        Assert.True(Menu.mainMenuGO.activeSelf);
     }
 
     [Fact]

@@ -20,6 +20,8 @@ public class SaveTests : GameTest
 
         Frames(1);
         Assert.True(System.IO.File.Exists(File));
+        ForgetLoadedSave();
+        MyPlayerPrefs.Save();
         MyPlayerPrefs.SetInt("int", 4);
         MyPlayerPrefs.Load(true);
 

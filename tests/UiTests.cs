@@ -13,6 +13,11 @@ public class UiTests : GameTest
     {
         Level("Level 1-2", Walking);
         Seconds(1f);
+        UI.addMessage("BUSY", 1f);
+        Place(-16f);
+        Assert.False(Slot.messages[1]);
+        Seconds(5f);
+        Place(-18f);
         Place(-16f);
         Assert.True(UI.messagePanel.activeSelf);
         Assert.Equal("WALK WITH THE STICK OR THE ARROWS.", UI.messageText.text);
@@ -55,6 +60,7 @@ public class UiTests : GameTest
         m.id = id;
         m.removeMessage();
         m.displayMessage();
+        Seconds(0.5f);
         return fresh.messages[id];
     }
 
@@ -63,6 +69,7 @@ public class UiTests : GameTest
     {
         Level("Level 1-2", Walking);
         MessageManager m = Find<MessageManager>();
+        m.displayTime = 0.1f;
 
         Assert.False(Shows(m, (int)messageId.see, s => s.gemsCount = 1));
         Assert.True(Shows(m, (int)messageId.see));
