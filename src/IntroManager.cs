@@ -175,7 +175,7 @@ public class IntroManager : MonoBehaviour {
             dTime += Time.deltaTime;
         }
 
-        rt.localPosition.Set(0, 0, 0);
+        rt.rotation = Quaternion.identity;
     }
 
 

@@ -945,7 +945,7 @@
 
 					//FOR SPINE ANIMATION
 					if (currentAnimation == animationWalk)
-						newAnimation(animationLittleWalk);
+						newAnimation(animationWalk);
 				}
 				return true;
 			}

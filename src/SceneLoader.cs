@@ -80,6 +80,7 @@ public class SceneLoader : MonoBehaviour
         {
             // [0, 0.9] > [0, 1]
             float progress = Mathf.Clamp01(ao.progress / 0.9f);
+            UILoadingManager.instance.progressImage.fillAmount = progress;
 
             //Check if we have loaded 90% of progress and we are not running too early
             if (ao.progress == 0.9f)

@@ -36,7 +36,7 @@ public class SplashScreen : MonoBehaviour
         if ((_ignoreLoading == true)||
             (MyPlayerPrefs.isLoaded()==true))
         {
-            if (_waitTime > 0)
+            if (_waitTime >= 0)
             {                
                 _waitTime -= Time.deltaTime;
                 // Fires once, on the frame the countdown drops below zero; after that _waitTime

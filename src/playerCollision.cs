@@ -303,7 +303,7 @@ public class playerCollision : MonoBehaviour
     /// </summary>
     private void OnTriggerExit2D(Collider2D col)
     {
-        if(!col.IsTouching(minimizerCollider) && !col.IsTouching(groundCollider) && !col.IsTouching(groundCollider))
+        if(!col.IsTouching(minimizerCollider) && !col.IsTouching(groundCollider) && !col.IsTouching(bodyCollider))
         {
             CollisionsExit(col);
         }
