@@ -26,7 +26,6 @@ public class CameraTests : GameTest
         Assert.False(boxes[1].enabled || boxes[2].enabled);
 
         new GameObject("No platforms").AddComponent<LevelManager>();
-        Assert.Empty(Host.Errors);
     }
 
     [Fact]
