@@ -85,22 +85,14 @@ public class LevelManager : MonoBehaviour {
 		// in a first pass and sprites chosen in a second.
 		for (int i = 0; i < platormsList.Length; i++) {
 			p = platormsList[i];
-			x = p.transform
-				.position
-				.x + 25;
-			y = p.transform
-				.position
-				.y + 16;
+			x = p.transform.position.x + 25;
+			y = p.transform.position.y + 16;
 			gameobjectGrid[(int)x, (int)y] = p.gameObject;
 		}
 		for (int i = 0; i < platormsList.Length; i++) {
 			p = platormsList[i];
-			x = p.transform
-				.position
-				.x + 25;
-			y = p.transform
-				.position
-				.y + 16;
+			x = p.transform.position.x + 25;
+			y = p.transform.position.y + 16;
 				
 			// Each flag is true when that side has no tile, so "up" means the top edge is exposed.
 			up = !hasNeighbor(x, y + 1);
@@ -192,14 +184,8 @@ public class LevelManager : MonoBehaviour {
 
 		// Assumes each tile carries at least three BoxCollider2D components and turns off the
 		// second and third.
-		sr
-			.gameObject
-			.GetComponents<BoxCollider2D>()[1]
-			.enabled = false;
-		sr
-			.gameObject
-			.GetComponents<BoxCollider2D>()[2]
-			.enabled = false;
+		sr.gameObject.GetComponents<BoxCollider2D>()[1].enabled = false;
+		sr.gameObject.GetComponents<BoxCollider2D>()[2].enabled = false;
 	}
 
 	void Start() {
@@ -224,37 +210,22 @@ public class LevelManager : MonoBehaviour {
 
 		// The area name is shown only when the current save slot allows the map; otherwise the
 		// texts are cleared but still get the language font.
-		if (aeraName != string.Empty && SaveManager.instance.saveState.slot[SaveManager
-		.instance
-		.saveState
-		.currentSlot]
-		.mapAllowed) {
+		if (aeraName != string.Empty && SaveManager.instance.saveState.slot[SaveManager.instance.saveState.currentSlot].mapAllowed) {
 			for (int i = 0; i < UIGameManager.instance.areaNameText.Length; i++) {
-				UIGameManager.instance.areaNameText[i].text = ">" + LocalizationManager
-				.instance
-				.GetLocalizedValue(aeraName)
-				.ToUpper();
-				UIGameManager.instance.areaNameText[i].font = LocalizationManager
-				.instance
-				.getFont();
+				UIGameManager.instance.areaNameText[i].text = ">" + LocalizationManager.instance.GetLocalizedValue(aeraName).ToUpper();
+				UIGameManager.instance.areaNameText[i].font = LocalizationManager.instance.getFont();
 			}
 		}
 		else {
 			for (int i = 0; i < UIGameManager.instance.areaNameText.Length; i++) {
 				UIGameManager.instance.areaNameText[i].text = string.Empty;
-				UIGameManager.instance.areaNameText[i].font = LocalizationManager
-				.instance
-				.getFont();
+				UIGameManager.instance.areaNameText[i].font = LocalizationManager.instance.getFont();
 			}
 		}
 
 		// levelVisited is indexed by levelId, so only ids below 24 are recorded.
 		if (levelId < 24) {
-			SaveManager.instance.saveState.slot[SaveManager
-			.instance
-			.saveState
-			.currentSlot]
-			.levelVisited[levelId] = true;
+			SaveManager.instance.saveState.slot[SaveManager.instance.saveState.currentSlot].levelVisited[levelId] = true;
 		}
 
 		// The short delay gives other objects time to initialise before the teleporter state is
@@ -314,10 +285,7 @@ public class LevelManager : MonoBehaviour {
 		PlatformEffector2D[] passThroughList = GetComponentsInChildren<PlatformEffector2D>();
 		for (int i = 0; i < passThroughList.Length; i++) {
 			if (passThroughList[i].gameObject.CompareTag("PassTroughFloor")) {
-				passThroughList[i]
-				.gameObject
-				.GetComponent<BoxCollider2D>()
-				.usedByEffector = PlayerController.instance.passTroughAllowed;
+				passThroughList[i].gameObject.GetComponent<BoxCollider2D>().usedByEffector = PlayerController.instance.passTroughAllowed;
 			}
 		}
 	}

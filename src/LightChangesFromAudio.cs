@@ -24,13 +24,7 @@ public class LightChangesFromAudio : MonoBehaviour {
 		// sudden jumps.
 		intensity = Mathf.Lerp(
 			intensity,
-			(MusicManager.instance._bandBuffer[1] + MusicManager.instance._bandBuffer[2]) *
-			20 *
-			(
-				maxIntensity -
-				minIntensity
-			) +
-			minIntensity,
+			(MusicManager.instance._bandBuffer[1] + MusicManager.instance._bandBuffer[2]) * 20 * (maxIntensity - minIntensity) + minIntensity,
 			10 * Time.deltaTime
 		);
 		intensity = Mathf.Clamp(

@@ -40,8 +40,7 @@ public class logoManager : MonoBehaviour {
 
 	IEnumerator IlogosDisplay() {
 		for (int i = 0; i < transform.childCount; i++) {
-			Image logo = transform.GetChild(i)
-				.GetComponent<Image>();
+			Image logo = transform.GetChild(i).GetComponent<Image>();
 			// Children without an Image are skipped and take no display time, even though the
 			// timer still counts them.
 			if (logo) {
@@ -52,8 +51,7 @@ public class logoManager : MonoBehaviour {
 		yield return new WaitForSeconds(startWaitTime);
 
 		for (int i = 0; i < transform.childCount; i++) {
-			Image logo = transform.GetChild(i)
-				.GetComponent<Image>();
+			Image logo = transform.GetChild(i).GetComponent<Image>();
 			if (logo) {
 				logo.color = new Color(1f, 1f, 1f, 0f);
 
