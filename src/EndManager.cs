@@ -87,12 +87,11 @@ public class EndManager : MonoBehaviour {
 
     if (SaveManager.instance.saveState.defilText) {
       sfx.playClip(0);
-      string msg = message;
 
-      for (int i = 0; i < msg.Length; ++i) {
-        t.text = msg.Substring(0, i);
+      for (int i = 0; i < message.Length; ++i) {
+        t.text = message.Substring(0, i);
         t.text += "<color=#00000000>";
-        t.text += msg.Substring(i, msg.Length - i);
+        t.text += message.Substring(i, message.Length - i);
         t.text += "</color>";
         // One character per 2/60 s of real time, so a 60-character text takes about 2 s.
         yield return new WaitForSecondsRealtime(2f / 60f);

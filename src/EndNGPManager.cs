@@ -107,12 +107,11 @@ public class EndNGPManager : MonoBehaviour {
 
     if (SaveManager.instance.saveState.defilText) {
       sfx.playClip(0);
-      string msg = message;
 
-      for (int i = 0; i < msg.Length; ++i) {
-        t.text = msg.Substring(0, i);
+      for (int i = 0; i < message.Length; ++i) {
+        t.text = message.Substring(0, i);
         t.text += "<color=#00000000>";
-        t.text += msg.Substring(i, msg.Length - i);
+        t.text += message.Substring(i, message.Length - i);
         t.text += "</color>";
         yield return new WaitForSecondsRealtime(2f / 60f);
         if (!sfx.isPlaying())
@@ -140,11 +139,10 @@ public class EndNGPManager : MonoBehaviour {
     t.font = LocalizationManager.instance.getFont();
 
     if (SaveManager.instance.saveState.defilText) {
-      string msg = message;
-      for (int i = 0; i < msg.Length; ++i) {
-        t.text = msg.Substring(0, i);
+      for (int i = 0; i < message.Length; ++i) {
+        t.text = message.Substring(0, i);
         t.text += "<color=#00000000>";
-        t.text += msg.Substring(i, msg.Length - i);
+        t.text += message.Substring(i, message.Length - i);
         t.text += "</color>";
         yield return new WaitForSecondsRealtime(2f / 60f);
       }

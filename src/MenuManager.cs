@@ -182,10 +182,9 @@ public class MenuManager : MonoBehaviour
         else optionsTexts[1].text = LocalizationManager.instance.GetLocalizedValue("No");
 
         // sfx volume
-        float vol = 0;
         // Stored volumes are fractions; the label truncates, so a value slightly under a step,
         // such as 0.2999, shows 29%.
-        vol = SaveManager.instance.saveState.SFXVolume * 100;
+        float vol = SaveManager.instance.saveState.SFXVolume * 100;
         optionsTexts[2].text = ((int)vol) + "%";
         // music volume
         vol = SaveManager.instance.saveState.musicVolume * 100;
@@ -556,8 +555,7 @@ public class MenuManager : MonoBehaviour
         // SFX
         SaveManager.instance.saveState.SFXVolume = 0.5f;
         sfx.setVolume();
-        float vol = 0;
-        vol = SaveManager.instance.saveState.SFXVolume * 100;
+        float vol = SaveManager.instance.saveState.SFXVolume * 100;
         optionsTexts[2].text = ((int)vol) + "%";
 
         //Music
@@ -589,8 +587,7 @@ public class MenuManager : MonoBehaviour
         SaveManager.instance.save();
         sfx.setVolume();
 
-        float vol = 0;
-        vol = SaveManager.instance.saveState.SFXVolume * 100;
+        float vol = SaveManager.instance.saveState.SFXVolume * 100;
         optionsTexts[2].text = ((int)vol) + "%";
     }
     public void ChangeMusicVolume()
@@ -599,8 +596,7 @@ public class MenuManager : MonoBehaviour
         if (SaveManager.instance.saveState.musicVolume > 1.1f) SaveManager.instance.saveState.musicVolume = 0f;
         SaveManager.instance.save();
         MusicManager.instance.setVolume(false);
-        float vol = 0;
-        vol = SaveManager.instance.saveState.musicVolume * 100;
+        float vol = SaveManager.instance.saveState.musicVolume * 100;
         optionsTexts[3].text = ((int)vol) + "%";
     }
     public void ChangeVibrationLevel()
@@ -609,8 +605,7 @@ public class MenuManager : MonoBehaviour
         if (SaveManager.instance.saveState.vibrationLevel > 1.1f) SaveManager.instance.saveState.vibrationLevel = 0f;
         SaveManager.instance.save();
         VibrationManager.instance.vibration(0.5f, 0.5f, 0.1f, 0.1f);
-        float vol = 0;
-        vol = SaveManager.instance.saveState.vibrationLevel * 100;
+        float vol = SaveManager.instance.saveState.vibrationLevel * 100;
         optionsTexts[4].text = ((int)vol) + "%";
     }
     public void ChangeDefilText()

@@ -180,7 +180,7 @@ public class MyPlayerPrefs : MonoBehaviour
     // --- ARRAYS ---
     public static int[] GetIntArray(string key)
     {
-        return GetIntArray(key, (int[])null);
+        return GetIntArray(key, null);
     }
     public static int[] GetIntArray(string key, int[] defaultValue = null)
     {
@@ -217,7 +217,7 @@ public class MyPlayerPrefs : MonoBehaviour
 
     public static bool[] GetBoolArray(string key)
     {
-        return GetBoolArray(key, (bool[])null);
+        return GetBoolArray(key, null);
     }
     public static bool[] GetBoolArray(string key, bool[] defaultValue = null)
     {
@@ -250,7 +250,7 @@ public class MyPlayerPrefs : MonoBehaviour
 
     public static float[] GetFloatArray(string key)
     {
-        return GetFloatArray(key, (float[])null);
+        return GetFloatArray(key, null);
     }
     public static float[] GetFloatArray(string key, float[] defaultValue = null)
     {
@@ -283,7 +283,7 @@ public class MyPlayerPrefs : MonoBehaviour
 
     public static string[] GetStringArray(string key)
     {
-        return GetStringArray(key, (string[])null);
+        return GetStringArray(key, null);
     }
     public static string[] GetStringArray(string key, string[] defaultValue = null)
     {
@@ -558,10 +558,7 @@ public class MyPlayerPrefs : MonoBehaviour
             mountSystem();
         }
 
-        bool fileExists = false;
-        fileExists = File.Exists(filePath);
-
-        return fileExists;
+        return File.Exists(filePath);
     }
 
     /// <summary>

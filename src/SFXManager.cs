@@ -87,8 +87,7 @@ public class SFXManager : MonoBehaviour
 
 	System.Collections.IEnumerator LoadBackgroundClip(string musicFile, int id, int c)
 	{
-		string musicFilePath = musicFile.ToString();
-		string url = "file://" + Application.streamingAssetsPath + "/SFX/" + musicFilePath;
+		string url = "file://" + Application.streamingAssetsPath + "/SFX/" + musicFile;
 
 		Debug.Log(url + " /// " + Application.streamingAssetsPath);
 

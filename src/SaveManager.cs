@@ -583,7 +583,7 @@ public static class Serialize
             // slot's progress is lost.
             SaveManager.instance.newSave();
 
-            ms = new MemoryStream(MyPlayerPrefs.GetData("save_2PFE")); ;
+            ms = new MemoryStream(MyPlayerPrefs.GetData("save_2PFE"));
             // Throws again if the stored data did not change, for example when newSave's write was
             // throttled.
             return (T)bf.Deserialize(ms);
