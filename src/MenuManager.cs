@@ -132,11 +132,11 @@ public class MenuManager : MonoBehaviour
                     break;
             }
 
-            // A null list leaves the row empty; 99 in a power order marks an empty entry and gets
-            // no picture.
+            // A null list leaves the row empty; powerId.nothing in a power order marks an empty entry
+            // and gets no picture.
             if (powerOrder != null)
                 foreach (int s in powerOrder)
-                    if (s != 99)
+                    if (s != (int)powerId.nothing)
                         Instantiate(powersPics[s], powersHeadersStats[j].transform);
         }
 
@@ -316,7 +316,7 @@ public class MenuManager : MonoBehaviour
             Color grey = new Color(1f, 1f, 1f, 0.5f);
             foreach ( int j in SaveManager.instance.saveState.slot[i].powerOrder)
             {
-                if (j != 99)
+                if (j != (int)powerId.nothing)
                 {
                     // normal header
                     GameObject g = Instantiate(powersPics[j], powersHeaders[i].transform);

@@ -411,7 +411,7 @@ public class SaveState
         slot = new Slot[8];
         currentSlot = 0;
 
-        comingfrom = 0;
+        comingfrom = (int)PanelLogic.Nothing;
 
         language = "xx";
         languageId = 99;

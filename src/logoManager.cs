@@ -23,7 +23,7 @@ public class logoManager : MonoBehaviour {
 		Time.timeScale = 1f;
 
 
-		SaveManager.instance.saveState.comingfrom = 0;
+		SaveManager.instance.saveState.comingfrom = (int)PanelLogic.Nothing;
 		SaveManager.instance.save(false);
 	}
 
