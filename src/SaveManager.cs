@@ -244,7 +244,7 @@ public class SaveManager : MonoBehaviour
 
         saveState.slot[saveState.currentSlot].levelName = SceneManager.GetActiveScene().name;
 
-        //Placer le player sur le bon spawn point (étape 4)
+        //Placer le player sur le bon spawn point
         Debug.Log("Place player");
 
         if (GameManager.instance != null)
