@@ -325,7 +325,7 @@
 						particleScale.x *= -skeletonAnimation.Skeleton.ScaleX;
 						particle.transform.localScale = particleScale;
 						Destroy(particle, 1f);
-						instance.sfx.playClip(8);
+						sfx.playClip(8);
 						UnityEngine.Debug.Log("fallingTime: " + fallingTime);
 						// Short falls rumble only the second motor, longer falls rumble both,
 						// scaled by air time up to 1 s.
