@@ -132,8 +132,8 @@ public class MenuManager : MonoBehaviour
                     break;
             }
 
-            // A null list leaves the row empty; powerId.nothing in a power order marks an empty entry
-            // and gets no picture.
+            // A null list leaves the row empty; powerId.nothing in a power order marks an empty
+            // entry and gets no picture.
             if (powerOrder != null)
                 foreach (int s in powerOrder)
                     if (s != (int)powerId.nothing)
